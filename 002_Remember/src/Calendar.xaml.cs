@@ -67,7 +67,7 @@ namespace Remember
             //Get the calender tasks only
             var tasks = Handler.Tasks.Where(t => DateInRange(startDate.Date, lastDate, t.Date) || (t.NextTask.HasValue == true && DateInRange(startDate.Date, lastDate, t.Date.AddDays(t.NextTask.Value))));
             if (catIds != null)
-                tasks = tasks.Where(t => catIds.Contains(t.CategoryId.Value));
+                tasks = tasks.Where(t => t.CategoryId.HasValue && catIds.Contains(t.CategoryId.Value));
             if (!String.IsNullOrEmpty(text))
                 tasks = tasks.Where(t => t.Text.Contains(text));
             Tasks = tasks.ToList();

@@ -43,8 +43,8 @@ namespace Remember
                 }
             }
            
-            // This runs on every start. If the database does not open with the configured
-            // password, it retries once without one and sets the password on that connection.
+            // This runs on every start. The served SQLite has no encryption, so the connection
+            // string carries no password and the ChangePassword call fails and is ignored.
             ChangePassword();
             // This only creates tables that are missing. Existing tables keep their shape, which
             // is why ApplyUpdates follows.
@@ -81,7 +81,7 @@ namespace Remember
             // A null or empty dbPath keeps the current path, but the connection string is still
             // rebuilt.
             General.Common.DB_PATH = string.IsNullOrEmpty(dbPath) ? General.Common.DB_PATH : dbPath;
-            General.Common.CON_STR = "Data Source=|DataDirectory|" + General.Common.DB_PATH + ";Version=3;password=DB_PASSWORD_PLACEHOLDER";
+            General.Common.CON_STR = "Data Source=|DataDirectory|" + General.Common.DB_PATH + ";Version=3";
         }
 
         /// <summary>

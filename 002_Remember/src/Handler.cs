@@ -142,7 +142,7 @@ namespace Remember
         }
 
 
-        public static void UpdateTaskNextTask(int Id, int? nextTask)
+        public static void UpdateTaskNextTask(int Id, int? nextTask = null)
         {
             var t = dbContext.Tasks.FirstOrDefault(x => x.Id == Id);
             t.NextTask = nextTask;
