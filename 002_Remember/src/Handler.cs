@@ -62,8 +62,9 @@ namespace Remember
             DateTime tDate = date;
 
             string[] dates = alg.Pattern.Split(',');            
-            foreach (var day in dates)
+            for (int i = 0; i < dates.Length; i++)
             {
+                var day = dates[i];
                 tDate = tDate.AddDays(Convert.ToInt32(day));
 
                 dbContext.Tasks.Add(
@@ -74,7 +75,7 @@ namespace Remember
                         Text = text,
                         Alguritem = alg.Name,
                         CategoryId = cat?.Id,
-                        NextTask = alg.Infinate && dates.Last() == day ? Convert.ToInt32(day) : (int?)null,
+                        NextTask = alg.Infinate && i == dates.Length - 1 ? Convert.ToInt32(day) : (int?)null,
                         TaskId = newId,
                         Comment = comment
                     });
@@ -113,11 +114,12 @@ namespace Remember
 
                 string[] dates = newAlg.Pattern.Split(',');
 
-                foreach (var day in dates)
+                for (int i = 0; i < dates.Length; i++)
                 {
+                    var day = dates[i];
                     date = date.AddDays(Convert.ToInt32(day));
 
-                    if (date >= now || (newAlg.Infinate && dates.Last() == day))
+                    if (date >= now || (newAlg.Infinate && i == dates.Length - 1))
                     {
                         dbContext.Tasks.Add(new Tasks
                         {
@@ -127,7 +129,7 @@ namespace Remember
                             Alguritem = newAlg.Name,
                             TaskId = taskId,
                             CategoryId = firstTask.CategoryId,
-                            NextTask = newAlg.Infinate && dates.Last() == day ? Convert.ToInt32(day) : (int?)null,
+                            NextTask = newAlg.Infinate && i == dates.Length - 1 ? Convert.ToInt32(day) : (int?)null,
                             Comment = firstTask.Comment
                         });
                     }
