@@ -95,6 +95,8 @@ namespace Remember
             if (newAlg != null)
             {
                 DateTime date = oldAlg != null ? firstTask.Date.AddDays(Convert.ToInt32(oldAlg.Pattern.Split(',').First()) * -1) : firstTask.Date;
+                // Kept before the removal: deleting firstTask clears its CategoryId.
+                int? categoryId = firstTask.CategoryId;
 
                 dbContext.Tasks.RemoveRange(tosRemove);
 
@@ -128,7 +130,7 @@ namespace Remember
                             Text = firstTask.Text,
                             Alguritem = newAlg.Name,
                             TaskId = taskId,
-                            CategoryId = firstTask.CategoryId,
+                            CategoryId = categoryId,
                             NextTask = newAlg.Infinate && i == dates.Length - 1 ? Convert.ToInt32(day) : (int?)null,
                             Comment = firstTask.Comment
                         });

@@ -127,6 +127,10 @@ namespace Remember
             CheckBox checkbox = sender as CheckBox;
             var task = checkbox.DataContext as Tasks;
             var id = task.Id;
+            // The binding raises Checked as the rows are made: a box that already shows the stored
+            // state is not saved or redrawn again.
+            if (task.IsFinished == checkbox.IsChecked)
+                return;
 
             // Only Checked and Unchecked are wired, so IsChecked is true or false here and Value
             // does not see null.

@@ -100,12 +100,17 @@ namespace Remember.Tests
             Handler.AddTasks(AddScheme("ends ahead", "2,1,1,3", true), null, "ahead", today.AddDays(-5), null);
             int pastId = StudyByText("past")[0].TaskId;
             int aheadId = StudyByText("ahead")[0].TaskId;
+            // Its first review is today, so the change removes it too.
+            var category = Handler.Categories[0];
+            Handler.AddTasks(AddScheme("from today", "0,1", false), category, "today", today, null);
+            int todayId = StudyByText("today")[0].TaskId;
 
             Assert.False(Handler.ChangeTaskAlguritem(pastId, 9999));
             Assert.Equal(3, StudyByText("past").Length);
 
             Assert.True(Handler.ChangeTaskAlguritem(pastId, newScheme.Id));
             Assert.True(Handler.ChangeTaskAlguritem(aheadId, newScheme.Id));
+            Assert.True(Handler.ChangeTaskAlguritem(todayId, newScheme.Id));
 
             Handler.ResetContext();
             var expected = new[] { -3, -2, -1, 1, 4 }.Select(d => today.AddDays(d));
@@ -116,6 +121,9 @@ namespace Remember.Tests
                 Assert.All(study, t => Assert.Null(t.NextTask));
                 Assert.Single(study.Select(t => t.TaskId).Distinct());
             }
+            var fromToday = StudyByText("today");
+            Assert.Equal(new[] { 0, 3, 6, 9 }.Select(d => today.AddDays(d)), fromToday.Select(t => t.Date));
+            Assert.All(fromToday, t => Assert.Equal(category.Id, t.CategoryId));
         }
 
         [Fact]
