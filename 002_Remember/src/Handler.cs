@@ -46,6 +46,7 @@ namespace Remember
         }
         public static void AddUser(Users user)
         {
+            user.Password = Helper.HashPassword(user.Password);
             dbContext.Users.Add(user);
             dbContext.SaveChanges();
         }
@@ -183,6 +184,13 @@ namespace Remember
             var t = dbContext.Categories.FirstOrDefault(x => x.Id == Id);
             t.Name = name;
             t.Color = color;
+            dbContext.SaveChanges();
+        }
+
+        public static void UpdateUserPassword(int Id, string password)
+        {
+            var u = dbContext.Users.FirstOrDefault(x => x.Id == Id);
+            u.Password = Helper.HashPassword(password);
             dbContext.SaveChanges();
         }
 

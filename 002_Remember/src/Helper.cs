@@ -1,5 +1,7 @@
 using System;
 using System.Globalization;
+using System.Linq;
+using System.Security.Cryptography;
 using System.Text;
 
 namespace Remember
@@ -30,9 +32,35 @@ namespace Remember
             if (addDayOfWeek) sb.Append(anyDate.ToString("dddd", info) + " ");
             if (showDay) sb.Append(anyDate.ToString("dd", info) + " ");
             if (ShowMonth) sb.Append(anyDate.ToString("MMM", info) + " ");
-            if (ShowYear) sb.Append(anyDate.ToString("y", info) ?? "");
+            if (ShowYear) sb.Append(anyDate.ToString("yyyy", info) ?? "");
 
             return sb.ToString();
+        }
+
+        const string PASSWORD_PREFIX = "$pbkdf2$";
+
+        /// <summary>
+        /// Hashes a password with PBKDF2 and a random salt, as the Users table keeps it.
+        /// </summary>
+        public static string HashPassword(string password)
+        {
+            byte[] salt = new byte[16];
+            using (var rng = RandomNumberGenerator.Create())
+                rng.GetBytes(salt);
+            using (var pbkdf2 = new Rfc2898DeriveBytes(password, salt, 10000, HashAlgorithmName.SHA256))
+                return PASSWORD_PREFIX + Convert.ToBase64String(salt) + "$" + Convert.ToBase64String(pbkdf2.GetBytes(32));
+        }
+
+        /// <summary>
+        /// Checks a password against a stored one: a hash of HashPassword, or the plain text that a
+        /// user added before passwords were hashed keeps until the next log in.
+        /// </summary>
+        public static bool VerifyPassword(string password, string stored)
+        {
+            if (!stored.StartsWith(PASSWORD_PREFIX)) return stored == password;
+            string[] parts = stored.Substring(PASSWORD_PREFIX.Length).Split('$');
+            using (var pbkdf2 = new Rfc2898DeriveBytes(password, Convert.FromBase64String(parts[0]), 10000, HashAlgorithmName.SHA256))
+                return pbkdf2.GetBytes(32).SequenceEqual(Convert.FromBase64String(parts[1]));
         }
     }
 }

@@ -17,9 +17,12 @@ namespace Remember
 
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            if (Handler.Users.Any(u => u.UserName == txtUserName.Text && u.Password == txtPassword.Password))
+            if (Handler.Users.Any(u => u.UserName == txtUserName.Text && Helper.VerifyPassword(txtPassword.Password, u.Password)))
             {
-                Handler.LogonUser = Handler.Users.First(u => u.UserName == txtUserName.Text && u.Password == txtPassword.Password);
+                Handler.LogonUser = Handler.Users.First(u => u.UserName == txtUserName.Text && Helper.VerifyPassword(txtPassword.Password, u.Password));
+                // A user added before passwords were hashed has it stored hashed from now on.
+                if (Handler.LogonUser.Password == txtPassword.Password)
+                    Handler.UpdateUserPassword(Handler.LogonUser.Id, txtPassword.Password);
                 Handler.ResetContext();
                 DBInitializer.Initialize(@"Data\"+txtUserName.Text +".sqlite");
                 MainWindow w = new MainWindow();                

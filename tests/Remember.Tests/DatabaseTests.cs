@@ -62,6 +62,7 @@ namespace Remember.Tests
 
             // LoginForm starts on a new context of the main database.
             Handler.ResetContext();
+            Assert.DoesNotContain("secret", TestDb.Query(TestDb.MAIN_DB, "SELECT Password FROM Users"));
             Assert.True(LoginCheck("dan", "secret"));
             Assert.False(LoginCheck("dan", "Secret"));
             Assert.False(LoginCheck("dana", "secret"));
@@ -72,16 +73,19 @@ namespace Remember.Tests
         /// </summary>
         private static bool LoginCheck(string userName, string password)
         {
-            return Handler.Users.Any(u => u.UserName == userName && u.Password == password);
+            return Handler.Users.Any(u => u.UserName == userName && Helper.VerifyPassword(password, u.Password));
         }
 
         [Fact]
         public void Login_SwitchesToTheUsersOwnDatabase()
         {
             TestDb.Initialize();
-            Handler.AddUser(new Users { FullName = "דן לוי", UserName = "dan", Password = "secret" });
+            // A user added before passwords were hashed: the log in stores the password hashed.
+            TestDb.Query(TestDb.MAIN_DB, "INSERT INTO Users (FullName, UserName, Password) VALUES (@p0, @p1, @p2)", "דן לוי", "dan", "secret");
 
-            Handler.LogonUser = Handler.Users.First(u => u.UserName == "dan" && u.Password == "secret");
+            Handler.LogonUser = Handler.Users.First(u => u.UserName == "dan" && Helper.VerifyPassword("secret", u.Password));
+            if (Handler.LogonUser.Password == "secret")
+                Handler.UpdateUserPassword(Handler.LogonUser.Id, "secret");
             Handler.ResetContext();
             DBInitializer.Initialize("Data/" + "dan" + ".sqlite");
             Handler.AddTasks(Handler.Alguritems[1], null, "study", DateTime.Today, null);
@@ -94,6 +98,9 @@ namespace Remember.Tests
             Assert.Single(Handler.Tasks);
             Assert.Equal(new object[] { 0L }, TestDb.Query(TestDb.MAIN_DB, "SELECT count(*) FROM Tasks"));
             Assert.Equal(new object[] { "dan" }, TestDb.Query(TestDb.MAIN_DB, "SELECT UserName FROM Users"));
+            var password = (string)Assert.Single(TestDb.Query(TestDb.MAIN_DB, "SELECT Password FROM Users"));
+            Assert.NotEqual("secret", password);
+            Assert.True(Helper.VerifyPassword("secret", password));
         }
     }
 }

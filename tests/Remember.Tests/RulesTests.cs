@@ -29,6 +29,12 @@ namespace Remember.Tests
         }
 
         [Fact]
+        public void GetHebrewJewishDateString_YearShowsTheYearOnly()
+        {
+            Assert.Equal("תשפ\"ה", Helper.GetHebrewJewishDateString(new DateTime(2024, 10, 20), ShowMonth: false));
+        }
+
+        [Fact]
         public void SqlCreateTable_ListsColumnsThenConstraints()
         {
             var table = new Table("Notes");

@@ -104,6 +104,8 @@ namespace Remember.Tests
             var category = Handler.Categories[0];
             Handler.AddTasks(AddScheme("from today", "0,1", false), category, "today", today, null);
             int todayId = StudyByText("today")[0].TaskId;
+            Handler.AddTasks(Handler.Alguritems.Single(a => a.Name == "בודדת"), null, "to endless", today.AddDays(-10), null);
+            int toEndlessId = StudyByText("to endless")[0].TaskId;
 
             Assert.False(Handler.ChangeTaskAlguritem(pastId, 9999));
             Assert.Equal(3, StudyByText("past").Length);
@@ -111,6 +113,7 @@ namespace Remember.Tests
             Assert.True(Handler.ChangeTaskAlguritem(pastId, newScheme.Id));
             Assert.True(Handler.ChangeTaskAlguritem(aheadId, newScheme.Id));
             Assert.True(Handler.ChangeTaskAlguritem(todayId, newScheme.Id));
+            Assert.True(Handler.ChangeTaskAlguritem(toEndlessId, AddScheme("endless", "1,3,1", true).Id));
 
             Handler.ResetContext();
             var expected = new[] { -3, -2, -1, 1, 4 }.Select(d => today.AddDays(d));
@@ -124,6 +127,11 @@ namespace Remember.Tests
             var fromToday = StudyByText("today");
             Assert.Equal(new[] { 0, 3, 6, 9 }.Select(d => today.AddDays(d)), fromToday.Select(t => t.Date));
             Assert.All(fromToday, t => Assert.Equal(category.Id, t.CategoryId));
+            // Of the past reviews of an endless scheme only the last is added, to carry the chain on,
+            // even when an earlier offset equals the last.
+            var toEndless = StudyByText("to endless");
+            Assert.Equal(new[] { -10, -5 }.Select(d => today.AddDays(d)), toEndless.Select(t => t.Date));
+            Assert.Equal(new int?[] { null, 1 }, toEndless.Select(t => t.NextTask));
         }
 
         [Fact]
