@@ -47,8 +47,7 @@ namespace Remember
             byte[] salt = new byte[16];
             using (var rng = RandomNumberGenerator.Create())
                 rng.GetBytes(salt);
-            using (var pbkdf2 = new Rfc2898DeriveBytes(password, salt, 10000, HashAlgorithmName.SHA256))
-                return PASSWORD_PREFIX + Convert.ToBase64String(salt) + "$" + Convert.ToBase64String(pbkdf2.GetBytes(32));
+            return PASSWORD_PREFIX + Convert.ToBase64String(salt) + "$" + Convert.ToBase64String(DerivePasswordKey(password, salt));
         }
 
         /// <summary>
@@ -59,8 +58,16 @@ namespace Remember
         {
             if (!stored.StartsWith(PASSWORD_PREFIX)) return stored == password;
             string[] parts = stored.Substring(PASSWORD_PREFIX.Length).Split('$');
-            using (var pbkdf2 = new Rfc2898DeriveBytes(password, Convert.FromBase64String(parts[0]), 10000, HashAlgorithmName.SHA256))
-                return pbkdf2.GetBytes(32).SequenceEqual(Convert.FromBase64String(parts[1]));
+            return DerivePasswordKey(password, Convert.FromBase64String(parts[0])).SequenceEqual(Convert.FromBase64String(parts[1]));
+        }
+
+        /// <summary>
+        /// The PBKDF2 key of a password and a salt, the same for hashing and checking.
+        /// </summary>
+        private static byte[] DerivePasswordKey(string password, byte[] salt)
+        {
+            using (var pbkdf2 = new Rfc2898DeriveBytes(password, salt, 10000, HashAlgorithmName.SHA256))
+                return pbkdf2.GetBytes(32);
         }
     }
 }
