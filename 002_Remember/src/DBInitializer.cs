@@ -173,9 +173,8 @@ namespace Remember
                 con.Open();
                 foreach (Table t in VTables)
                 {
-                    // IfTableExist returns true when the table is missing, so only absent tables
-                    // are created.
-                    if (IfTableExist(t.Name, con))
+                    // Only absent tables are created.
+                    if (IsTableMissing(t.Name, con))
                     {
                         CreateTable(t, con);
                     }
@@ -282,7 +281,7 @@ namespace Remember
         /// <returns>
         ///   <c>true</c> if the specified table does not exist; otherwise, <c>false</c>.
         /// </returns>
-        private static bool IfTableExist(string name, SQLiteConnection c)
+        private static bool IsTableMissing(string name, SQLiteConnection c)
         {
             using (SQLiteCommand cmd = new SQLiteCommand("SELECT name FROM sqlite_master WHERE type='table' AND name=@name", c))
             {
