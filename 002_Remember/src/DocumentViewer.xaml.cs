@@ -91,9 +91,9 @@ namespace Remember
                     var tasksOfDay = Handler.Tasks.Where(t => t.Date.Date == curDate.Date);
                     // The page width is split evenly between the days. For 7 days each column gets
                     // page.Width / 7.
-                    Border settings = new Border { Width = page.Width / ((toDate - fromDate).Days + 1), BorderBrush = Brushes.Black, Margin = new Thickness(0), BorderThickness = new Thickness(1, 0, 0, 0), HorizontalAlignment = HorizontalAlignment.Stretch };
+                    Border dayBorder = new Border { Width = page.Width / ((toDate - fromDate).Days + 1), BorderBrush = Brushes.Black, Margin = new Thickness(0), BorderThickness = new Thickness(1, 0, 0, 0), HorizontalAlignment = HorizontalAlignment.Stretch };
                     StackPanel tasksPanel = new StackPanel { Orientation = Orientation.Vertical };
-                    settings.Child = tasksPanel;
+                    dayBorder.Child = tasksPanel;
                     foreach (Remember.Data.Tasks task in tasksOfDay)
                     {
                         DockPanel taskPanel = new DockPanel { LastChildFill = true, MinHeight = 15, HorizontalAlignment = HorizontalAlignment.Stretch, VerticalAlignment = VerticalAlignment.Stretch };
@@ -105,9 +105,9 @@ namespace Remember
                         tasksPanel.Children.Add(taskPanel);
 
                     }
-                    mainGrid.Children.Add(settings);
-                    Grid.SetColumn(settings, i);
-                    Grid.SetRow(settings, 2);
+                    mainGrid.Children.Add(dayBorder);
+                    Grid.SetColumn(dayBorder, i);
+                    Grid.SetRow(dayBorder, 2);
                 }
 
                 page.Children.Add(mainGrid);
