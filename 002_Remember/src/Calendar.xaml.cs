@@ -111,7 +111,7 @@ namespace Remember
             {
                 d.IsClicked = false;
             }
-            (((sender as Grid).DataContext as Day)).IsClicked = true;
+            ((sender as Grid).DataContext as Day).IsClicked = true;
             ClickedDay = ((sender as Grid).DataContext as Day);
         }
 
@@ -119,7 +119,7 @@ namespace Remember
         {
             // "D" gives the enum's number, Sunday = 0 to Saturday = 6, matching the DayNames
             // order.
-            return Convert.ToInt32(dow.ToString("D")); ;
+            return Convert.ToInt32(dow.ToString("D"));
         }
 
         private static bool DateInRange(DateTime startDate, DateTime endDate, DateTime date)
