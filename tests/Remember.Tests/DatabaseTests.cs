@@ -8,7 +8,7 @@ using Xunit;
 namespace Remember.Tests
 {
     /// <summary>
-    /// Jobs 1 to 4: the start, the upgrade of an older database, a new user and the log in.
+    /// The start, the upgrade of an older database, a new user and the log in.
     /// </summary>
     [Trait("Category", "Database")]
     public class DatabaseTests

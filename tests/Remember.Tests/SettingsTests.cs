@@ -6,7 +6,7 @@ using Xunit;
 namespace Remember.Tests
 {
     /// <summary>
-    /// Jobs 14 to 16: schemes, categories and settings.
+    /// Schemes, categories and settings.
     /// </summary>
     [Trait("Category", "Database")]
     public class SettingsTests

@@ -6,7 +6,7 @@ using Xunit;
 namespace Remember.Tests
 {
     /// <summary>
-    /// Jobs 7 to 13: studies and their reviews.
+    /// Studies and their reviews.
     /// </summary>
     [Trait("Category", "Database")]
     public class TaskTests
